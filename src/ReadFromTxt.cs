@@ -1,0 +1,105 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using EasyMobile;
+
+public class ReadFromTxt : MonoBehaviour
+{
+
+    public static ReadFromTxt instance;
+    public Image imageToDisplay;
+
+    public string URL = "http://ad-content.example/brainfyand.txt";
+    public string URLAD = "https://ad-content.example/idiot/bundle.txt";
+    public string URLImage = "https://ad-content.example/idiot/poto.png";
+    [HideInInspector]
+    public string _Interstitial = string.Empty;
+    [HideInInspector]
+    public string _BundleIDForAd = string.Empty;
+
+    void Awake()
+    {
+        // Each Awake overwrites instance, so the most recently loaded copy is the one reached
+        // statically.
+        instance = this;
+        _Interstitial = string.Empty;
+        
+        // Survives scene loads so text fetched once stays available.
+        DontDestroyOnLoad(gameObject);
+    }
+    // Use this for initialization
+    public void Start()
+    {
+        StartCoroutine(Check());
+    }
+
+    public void Invoked()
+    {
+        StartCoroutine(isDownloading(URLImage));
+    }
+
+    public void Test(string tst)
+    {
+        List<string> outputs = new List<string>();
+        int index = 0;
+        int lastIndex = 0;
+        do
+        {
+            index = tst.IndexOf('.', lastIndex);
+            if (index >= 0)
+            {
+                outputs.Add(tst.Substring(lastIndex, index - lastIndex).Trim());
+                lastIndex = index + 1;
+            }
+        } while (index>0);
+        
+    }
+
+    IEnumerator Check()
+    {
+        WWW w = new WWW(URL);
+        yield return w;
+        // Empty or missing text starts a fresh request at once, repeating until non-empty text
+        // arrives.
+        if (w.text != null && w.text.Length > 0)
+        {
+            _Interstitial = w.text;
+            Debug.Log("Found TEXT FOR AD : " + instance._Interstitial);
+        }
+        else
+            StartCoroutine(Check());
+    }
+
+    IEnumerator CheckAd()
+    {
+        WWW w = new WWW(URLAD);
+        yield return w;
+        // Any request error retries at once; on success the body is stored even if empty.
+        if (w.error != null)
+            StartCoroutine(CheckAd());
+        else
+        {
+            _BundleIDForAd = w.text;
+        }
+    }
+
+    IEnumerator isDownloading(string url)
+    {
+        GameObject obj = GameObject.FindGameObjectWithTag("AD");
+
+        WWW www = new WWW(url);
+        yield return www;
+        // Sized from the downloaded image; LoadImageIntoTexture then fills it with that image.
+        Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+        www.LoadImageIntoTexture(texture);
+
+
+        Rect rec = new Rect(0, 0, texture.width, texture.height);
+        Sprite spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
+        www.Dispose();
+        www = null;
+    }
+
+}
