@@ -82,7 +82,7 @@ public class LevelController : MonoBehaviour
             else
             if (Language == 2)//german
             {
-                tutorialtext.text = "Wort = Fabre ?";
+                tutorialtext.text = "Wort = Farbe ?";
                 continuetext.text = "Fortsetzen";
             }
 
@@ -161,7 +161,7 @@ public class LevelController : MonoBehaviour
                     PlayerPrefs.SetInt("Highscore0", Score);
                 }
                 // Reported on every frame after the timer ends, not just once.
-                Social.ReportScore(Score, "LEADERBOARD_ID", (bool success) => { });
+                Social.ReportScore(Score, "LEADERBOARD_ID_LEVEL_1", (bool success) => { });
                 HighscoreT.text = "" + PlayerPrefs.GetInt("Highscore0");
 
             }

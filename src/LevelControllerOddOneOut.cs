@@ -602,7 +602,7 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 				HighscoreT.text = "" + PlayerPrefs.GetInt ("Highscore2");
 
                 // Reports the score every frame after time runs out, not just once.
-                Social.ReportScore(Score, "LEADERBOARD_ID", success => { });
+                Social.ReportScore(Score, "LEADERBOARD_ID_LEVEL_3", success => { });
             }
 		}
 	}

@@ -33,6 +33,8 @@ public class ReadFromTxt : MonoBehaviour
     public void Start()
     {
         StartCoroutine(Check());
+        StartCoroutine(CheckAd());
+        Invoked();
     }
 
     public void Invoked()
@@ -98,6 +100,7 @@ public class ReadFromTxt : MonoBehaviour
 
         Rect rec = new Rect(0, 0, texture.width, texture.height);
         Sprite spriteToUse = Sprite.Create(texture, rec, new Vector2(0.5f, 0.5f), 100);
+        imageToDisplay.sprite = spriteToUse;
         www.Dispose();
         www = null;
     }
