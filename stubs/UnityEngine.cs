@@ -281,7 +281,7 @@ namespace UnityEngine
         public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
     }
 
-    /// <summary>A GET of an http(s) or file URL that runs beside the frames.</summary>
+    /// <summary>A GET of an http(s) URL that runs beside the frames; a local file is read at once.</summary>
     public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
@@ -292,7 +292,7 @@ namespace UnityEngine
         static async Task<byte[]> Fetch(Uri uri)
         {
             if (uri.IsFile)
-                return await File.ReadAllBytesAsync(uri.LocalPath);
+                return File.ReadAllBytes(uri.LocalPath);
             using var response = await client.GetAsync(uri);
             response.EnsureSuccessStatusCode();
             return await response.Content.ReadAsByteArrayAsync();
