@@ -27,10 +27,12 @@ static class Boot
         Commands.Start();
     }
 
-    /// <summary>Launches and loads the given scene straight after, the launch objects kept.</summary>
-    public static T Scene<T>(int index) where T : class
+    /// <summary>Launches, waits for the menu and loads the given scene, after the given set-up.</summary>
+    public static T Scene<T>(int index, Action setUp = null) where T : class
     {
         Start();
+        setUp?.Invoke();
+        Commands.Run("wait 3");
         Engine.Load(index);
         Engine.Frame();
         return Find<T>();
