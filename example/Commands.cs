@@ -7,6 +7,8 @@ using UnityEngine.UI;
 /// <summary>The start's typed commands: tap NAME, key NAME, wait SECONDS; and the print of the scene.</summary>
 public static class Commands
 {
+    const string Usage = "commands: tap NAME, key NAME, wait SECONDS";
+
     /// <summary>Registers the scenes and loads the launch scene; its scripts start in a first frame.</summary>
     public static void Start()
     {
@@ -20,7 +22,7 @@ public static class Commands
         var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length < 2)
         {
-            Console.WriteLine("commands: tap NAME, key NAME, wait SECONDS");
+            Console.WriteLine(Usage);
             return;
         }
         int loads = Engine.SceneLoads;
@@ -50,7 +52,7 @@ public static class Commands
                 Engine.Run(float.Parse(parts[1]));
                 break;
             default:
-                Console.WriteLine("commands: tap NAME, key NAME, wait SECONDS");
+                Console.WriteLine(Usage);
                 return;
         }
         // A scene loaded at the end of the frame gets one frame more, so its scripts have started.
