@@ -435,8 +435,9 @@ public class LevelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Percentile estimate from piecewise brackets of Max (65 by default). Example: Score 20 falls
-    /// in [16.25, 32.5) and gives 20/32.5*75 ≈ 46.2%.
+    /// Percentile estimate from piecewise brackets of Max (65 by default), rising within each
+    /// bracket from the percent at its lower edge to the one at its upper edge. Example: Score 20
+    /// falls in [16.25, 32.5) and gives 50 + 3.75/16.25*25 ≈ 55.8%.
     /// </summary>
     public void GetStats(int Score, float Max) //65
     {
@@ -448,19 +449,19 @@ public class LevelController : MonoBehaviour
         }
         else if (Score < Max / 4)
         {
-            Percent = Score / (Max / 4) * 50;
+            Percent = 30 + (Score - Max / 10) / (Max / 4 - Max / 10) * 20;
         }
         else if (Score < Max / 2)
         {
-            Percent = Score / (Max / 2) * 75;
+            Percent = 50 + (Score - Max / 4) / (Max / 4) * 25;
         }
         else if (Score < 3*Max/4)
         {
-            Percent = Score / (3 * Max / 4) * 95;
+            Percent = 75 + (Score - Max / 2) / (Max / 4) * 20;
         }
         else
         {
-            Percent = (Score / Max) * 98;
+            Percent = 95 + (Score - 3 * Max / 4) / (Max / 4) * 3;
         }
         if(Score>Max)
         {

@@ -617,8 +617,9 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 
     /// <summary>
     /// Maps a score onto a "better than" percentage in steps, with Max as the score that counts as
-    /// top. With Max 35: score 3 gives 3/3.5*30 ≈ 25.7; score 10 gives 10/17.5*75 ≈ 42.9; score 30
-    /// gives 30/35*98 = 84.
+    /// top, rising within each step from the percent at its lower edge to the one at its upper
+    /// edge. With Max 35: score 3 gives 3/3.5*30 ≈ 25.7; score 10 gives 50 + 1.25/8.75*25 ≈ 53.6;
+    /// score 30 gives 95 + 3.75/8.75*3 ≈ 96.3.
     /// </summary>
     public void GetStats (int Score, float Max) {
 
@@ -629,19 +630,19 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 			Debug.Log ("1");
 		}
 		else if (Score < Max/4) {
-			Better = (Score / (Max / 4)) * 50;
+			Better = 30 + ((Score - Max / 10) / (Max / 4 - Max / 10)) * 20;
 			Debug.Log ("2");
 		}
 		else if (Score < Max/2) {
-			Better = ((Score) / (Max /2)) * 75;
+			Better = 50 + ((Score - Max / 4) / (Max / 4)) * 25;
 			Debug.Log ("3");
 		}
 		else if (Score < 3* Max/4) {
-			Better = ((Score) / (3*Max /4)) * 95;
+			Better = 75 + ((Score - Max / 2) / (Max / 4)) * 20;
 			Debug.Log ("4");
 		}
 		else {
-			Better = ((Score) / (Max)) * 98;
+			Better = 95 + ((Score - 3 * Max / 4) / (Max / 4)) * 3;
 			Debug.Log("5");
 		}
 		if (Score > Max) {

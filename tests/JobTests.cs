@@ -106,7 +106,7 @@ public class JobTests
         Commands.Run("wait 30");
         Assert.True(level.PopUpPanel.activeSelf);
         Assert.Equal("5", level.PopUpPanelText.GetComponent<UnityEngine.UI.Text>().text);
-        Assert.Equal("Better than 28.6%", level.BetterThan.text);
+        Assert.Equal("Better than 35.7%", level.BetterThan.text);
         Assert.Equal("Accuracy: 83.3%", level.Accuracy.text);
         Assert.Equal(5, PlayerPrefs.GetInt("Highscore2"));
         Assert.Equal(5, PlayerPrefs.GetFloat("Avg2"));

@@ -11,22 +11,36 @@ public class RuleTests
 
     [Theory]
     [InlineData(2, 3, "Better than 13.8%")]
-    [InlineData(2, 10, "Better than 30.8%")]
-    [InlineData(2, 20, "Better than 46.2%")]
-    [InlineData(2, 40, "Better than 77.9%")]
-    [InlineData(2, 60, "Better than 90.5%")]
+    [InlineData(2, 10, "Better than 37.2%")]
+    [InlineData(2, 20, "Better than 55.8%")]
+    [InlineData(2, 40, "Better than 84.2%")]
+    [InlineData(2, 60, "Better than 97.1%")]
     [InlineData(2, 66, "Better than 100%")]
     [InlineData(3, 3, "Better than 25.7%")]
-    [InlineData(3, 5, "Better than 28.6%")]
-    [InlineData(3, 10, "Better than 42.9%")]
-    [InlineData(3, 20, "Better than 72.4%")]
-    [InlineData(3, 30, "Better than 84%")]
+    [InlineData(3, 5, "Better than 35.7%")]
+    [InlineData(3, 10, "Better than 53.6%")]
+    [InlineData(3, 20, "Better than 80.7%")]
+    [InlineData(3, 30, "Better than 96.3%")]
     [InlineData(3, 36, "Better than 100%")]
     public void GetStatsBracketsAndCapForBothGames(int scene, int score, string expected)
     {
         var level = Level(scene);
         level.GetType().GetMethod("GetStats").Invoke(level, new object[] { score, scene == 2 ? 65f : 35f });
         Assert.Equal(expected, ((Text)level.GetType().GetField("BetterThan").GetValue(level)).text);
+    }
+
+    [Theory]
+    [InlineData(2, 65)]
+    [InlineData(3, 35)]
+    public void AHigherScoreNeverShowsALowerBetterThan(int scene, int max)
+    {
+        var level = Level(scene);
+        var better = Enumerable.Range(0, max + 2).Select(score =>
+        {
+            level.GetType().GetMethod("GetStats").Invoke(level, new object[] { score, (float)max });
+            return float.Parse(((Text)level.GetType().GetField("BetterThan").GetValue(level)).text.Split(' ')[2].TrimEnd('%'));
+        }).ToList();
+        Assert.All(Enumerable.Range(1, max + 1), score => Assert.True(better[score] >= better[score - 1], $"score {score}"));
     }
 
     [Theory]
