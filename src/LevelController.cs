@@ -85,6 +85,24 @@ public class LevelController : MonoBehaviour
                 tutorialtext.text = "Wort = Farbe ?";
                 continuetext.text = "Fortsetzen";
             }
+            else
+            if (Language == 3)//spanish
+            {
+                tutorialtext.text = "palabra = color ?";
+                continuetext.text = "Continuar";
+            }
+            else
+            if (Language == 4)//french
+            {
+                tutorialtext.text = "mot = couleur ?";
+                continuetext.text = "Continuer";
+            }
+            else
+            if (Language == 5)//georgian
+            {
+                tutorialtext.text = "სიტყვა = ფერი ?";
+                continuetext.text = "გაგრძელება";
+            }
 
 
         PopOnce = true;
@@ -499,6 +517,21 @@ public class LevelController : MonoBehaviour
         {
             Accuracy.text = "Richtigkeit: " + acc + "%";
             BetterThan.text = "Besser als " + Percent + "%";
+        }
+        else if (Language == 3)
+        {
+            Accuracy.text = "Precisión: " + acc + "%";
+            BetterThan.text = "Mejor que " + Percent + "%";
+        }
+        else if (Language == 4)
+        {
+            Accuracy.text = "Précision: " + acc + "%";
+            BetterThan.text = "Meilleur que " + Percent + "%";
+        }
+        else if (Language == 5)
+        {
+            Accuracy.text = "სიზუსტე: " + acc + "%";
+            BetterThan.text = "უკეთესი ვიდრე " + Percent + "%";
         }
     }
 

@@ -68,6 +68,18 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 			tutorialtext.text = "Welches ist extra?";
 			continuetext.text = "Fortsetzen";
 		}
+		else if (Language == 3) {
+			tutorialtext.text = "¿Cuál sobra?";
+			continuetext.text = "Continuar";
+		}
+		else if (Language == 4) {
+			tutorialtext.text = "Lequel est en trop ?";
+			continuetext.text = "Continuer";
+		}
+		else if (Language == 5) {
+			tutorialtext.text = "რომელია ზედმეტი?";
+			continuetext.text = "გაგრძელება";
+		}
 
 
 		PopOnce = true;
@@ -676,6 +688,18 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 		else if (Language == 2) {
 			Accuracy.text = "Richtigkeit: " + Texp + "%";
 			BetterThan.text = "Besser als " + Better + "%";
+		}
+		else if (Language == 3) {
+			Accuracy.text = "Precisión: " + Texp + "%";
+			BetterThan.text = "Mejor que " + Better + "%";
+		}
+		else if (Language == 4) {
+			Accuracy.text = "Précision: " + Texp + "%";
+			BetterThan.text = "Meilleur que " + Better + "%";
+		}
+		else if (Language == 5) {
+			Accuracy.text = "სიზუსტე: " + Texp + "%";
+			BetterThan.text = "უკეთესი ვიდრე " + Better + "%";
 		}
 		TheGraph.GetComponent<GraphFiller> ().TargetX = Better;
 		TheGraph.GetComponent<GraphFiller> ().StartTheFill ();

@@ -77,16 +77,18 @@ public class RuleTests
     }
 
     [Theory]
-    [InlineData(0, "Red", "word = colour ?")]
-    [InlineData(1, "красный", "слово = цвет ?")]
-    [InlineData(2, "Rot", "Wort = Farbe ?")]
-    [InlineData(3, "Rojo", "")]
-    [InlineData(4, "Rouge", "")]
-    [InlineData(5, "წითელი", "")]
-    public void ColourNamesAndTutorialFollowTheLanguage(int language, string red, string tutorial)
+    [InlineData(0, "Red", "word = colour ?", "Better than 4.6%")]
+    [InlineData(1, "красный", "слово = цвет ?", "Лучше чем 4.6%")]
+    [InlineData(2, "Rot", "Wort = Farbe ?", "Besser als 4.6%")]
+    [InlineData(3, "Rojo", "palabra = color ?", "Mejor que 4.6%")]
+    [InlineData(4, "Rouge", "mot = couleur ?", "Meilleur que 4.6%")]
+    [InlineData(5, "წითელი", "სიტყვა = ფერი ?", "უკეთესი ვიდრე 4.6%")]
+    public void ColourNamesTutorialAndResultTextsFollowTheLanguage(int language, string red, string tutorial, string better)
     {
         var level = Boot.Scene<LevelController>(2, () => PlayerPrefs.SetInt("Language", language));
         Assert.Equal(tutorial, level.tutorialtext.text);
+        level.GetStats(1, 65);
+        Assert.Equal(better, level.BetterThan.text);
         var words = new HashSet<string>();
         for (int i = 0; i < 150; i++, Boot.Answer(level, true))
             words.Add(level.CurrentColorText.text);
