@@ -35,7 +35,7 @@ public class GraphFiller : MonoBehaviour
 	
 	void FixedUpdate ()
     {
-        if(Input.GetKeyDown(KeyCode.K))
+        if(Input.GetKey(KeyCode.K))
         {
             StartFilling = true;
             TargetX = 99.5f;

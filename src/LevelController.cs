@@ -499,9 +499,9 @@ public class LevelController : MonoBehaviour
         TheGraph.GetComponent<GraphFiller>().TargetX = Percent;
         TheGraph.GetComponent<GraphFiller>().StartTheFill();
 
-        // With no answers at all this is 0/0, which gives NaN in float arithmetic. Example: 18
-        // right and 2 wrong give 90%.
-        float acc = Mathf.RoundToInt(((float)ACorrects / ((float)ACorrects + (float)AWrongs))*1000)/10f;
+        // With no answers at all (started by StartGame) this is 0. Example: 18 right and 2 wrong
+        // give 90%.
+        float acc = ACorrects + AWrongs == 0 ? 0 : Mathf.RoundToInt(((float)ACorrects / ((float)ACorrects + (float)AWrongs))*1000)/10f;
 
         if (Language == 0)
         {

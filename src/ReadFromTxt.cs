@@ -94,7 +94,10 @@ public class ReadFromTxt : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         // Sized from the downloaded image; LoadImageIntoTexture then fills it with that image.
-        Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+        // Each read of www.texture makes a new texture, so it is read once and destroyed.
+        Texture2D downloaded = www.texture;
+        Texture2D texture = new Texture2D(downloaded.width, downloaded.height, TextureFormat.DXT1, false);
+        Destroy(downloaded);
         www.LoadImageIntoTexture(texture);
 
 
