@@ -17,7 +17,7 @@ public class GraphFiller : MonoBehaviour
         StartingX = 0;
         // Within 0.01 of 9:16, 3:4 or 4:5 selects layout 1–3; other ratios leave Resolution 0,
         // keeping the prefab size.
-        float refScreenAspectRatio = (float)Screen.width / (float)Screen.height;
+        float refScreenAspectRatio = (float)Screen.width / Screen.height;
         if(Mathf.Abs(refScreenAspectRatio - 9.0f / 16.0f) < 0.01f)
         {
             Resolution = 1;
@@ -81,7 +81,6 @@ public class GraphFiller : MonoBehaviour
     /// </summary>
     public float Formula(float x)
     {
-        float val = ((Mathf.Sin((((x / 100) * 2) * Mathf.PI) - (Mathf.PI / 2))) + 1) / 2;
-        return val;
+        return ((Mathf.Sin((((x / 100) * 2) * Mathf.PI) - (Mathf.PI / 2))) + 1) / 2;
     }
 }

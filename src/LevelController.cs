@@ -190,7 +190,7 @@ public class LevelController : MonoBehaviour
     {
         // thesame == 1 means word and ink must differ; 0 means they match, so YES is the right
         // answer only when thesame is 0.
-        thesame = (int)Random.Range(0, 2);
+        thesame = Random.Range(0, 2);
         a = b = -1;
         if (thesame == 1)
         {
@@ -199,13 +199,13 @@ public class LevelController : MonoBehaviour
             // 0..8, one per entry in both lists.
             while(a==b)
             {
-            a = (int)Random.Range(0, 9);
-            b = (int)Random.Range(0, 9);
+            a = Random.Range(0, 9);
+            b = Random.Range(0, 9);
             }
         }
         else
         {
-            a = b = (int)Random.Range(0, 9);
+            a = b = Random.Range(0, 9);
         }
         // Avoids showing the same word/ink pair twice in a row. TempCombo starts at (-1,-1), so
         // the first pick never matches it.
@@ -411,7 +411,6 @@ public class LevelController : MonoBehaviour
         GameObject option3 = Instantiate(plusminusone, transform, true);
         option3.GetComponent<Text>().text = "✓";
         option3.GetComponent<Text>().color = new Color(0, 1, 0);
-        option3.transform.localScale= new Vector3(option3.transform.localScale.x, option3.transform.localScale.y, option3.transform.localScale.z);
         option3.GetComponent<RectTransform>().position
             = new Vector3(0.95f * Screen.width / 2, 0.95f*(Screen.height / 5f), 0);
         option3.GetComponent<TextGoThrougher>().ScalingSpeed *= 2;
@@ -423,13 +422,12 @@ public class LevelController : MonoBehaviour
         GameObject option3 = Instantiate(plusminusone, transform, true);
         option3.GetComponent<Text>().text = "x";
         option3.GetComponent<Text>().color = new Color(1, 0, 0);
-        option3.transform.localScale = new Vector3(option3.transform.localScale.x, option3.transform.localScale.y, option3.transform.localScale.z);
         option3.GetComponent<RectTransform>().position
             = new Vector3(0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
         option3.GetComponent<TextGoThrougher>().ScalingSpeed *= 2;
         AWrongs++;
         WrongS.Play();
-        ScoreT.text = "" + (Score);
+        ScoreT.text = "" + Score;
         GetNewColor();
 
         GameObject optionB = Instantiate(plusminusone, transform, true);
@@ -501,7 +499,7 @@ public class LevelController : MonoBehaviour
 
         // With no answers at all (started by StartGame) this is 0. Example: 18 right and 2 wrong
         // give 90%.
-        float acc = ACorrects + AWrongs == 0 ? 0 : Mathf.RoundToInt(((float)ACorrects / ((float)ACorrects + (float)AWrongs))*1000)/10f;
+        float acc = ACorrects + AWrongs == 0 ? 0 : Mathf.RoundToInt((float)ACorrects / (ACorrects + AWrongs) * 1000) / 10f;
 
         if (Language == 0)
         {

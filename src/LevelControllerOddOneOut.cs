@@ -103,7 +103,7 @@ public class LevelControllerOddOneOut : MonoBehaviour {
         // Shapes on the board grow by one per four points: at Score 0 this is 5 odd-out buttons,
         // at Score 8 it is 7, at Score 72 it reaches the cap of 23. Score / 4 is integer division,
         // so RoundToInt only sees whole numbers.
-        SAmount = 6 + Mathf.RoundToInt((float)(Score / 4)) - 1;
+        SAmount = 6 + Mathf.RoundToInt(Score / 4) - 1;
         // The grid holds 24 buttons and one is taken by the correct shape, so 23 is the most wrong
         // buttons that can be placed without the loop below running forever.
         if(SAmount > 23)
@@ -113,7 +113,7 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 
 		// Range with ints excludes the upper bound, so R is 0..23 and Buttons must hold at least
 		// 24 entries.
-		int R = (UnityEngine.Random.Range (0, 24));
+		int R = UnityEngine.Random.Range (0, 24);
 
 
         Buttons[R].gameObject.SetActive(true);
@@ -128,7 +128,6 @@ public class LevelControllerOddOneOut : MonoBehaviour {
         // Each round gets a fresh list; ResetListeners has already cleared and hidden the previous
         // round's buttons.
         WrongButtons = new List<int>();
-        WrongButtons.Clear();
         
 		// Draws distinct indices until SAmount are found; this only ends because SAmount is at
 		// most 23 and the correct slot is excluded.
@@ -516,7 +515,6 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 		GameObject Z = Instantiate (plusminusone, this.transform, true);
 		Z.GetComponent<Text> ().text = "✓";
 		Z.GetComponent<Text> ().color = new Color (0, 1, 0);
-		Z.transform.localScale = new Vector3 (Z.transform.localScale.x, Z.transform.localScale.y, Z.transform.localScale.z);
 		Z.GetComponent<RectTransform> ().position = new Vector3 (0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
 		Z.GetComponent<TextGoThrougher> ().ScalingSpeed = Z.GetComponent<TextGoThrougher> ().ScalingSpeed * 2;
 		Score++;
@@ -535,7 +533,6 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 		GameObject X =  Instantiate(plusminusone, this.transform, true);
 		X.GetComponent<Text> ().text = "x";
 		X.GetComponent<Text>().color = new Color (1, 0, 0);
-		X.transform.localScale = new Vector3 (X.transform.localScale.x, X.transform.localScale.y, X.transform.localScale.z);
 		X.GetComponent<RectTransform> ().position = new Vector3 (0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
 		X.GetComponent<TextGoThrougher> ().ScalingSpeed = X.GetComponent<TextGoThrougher> ().ScalingSpeed * 2;
 
@@ -675,7 +672,7 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 		// Accuracy in percent with one decimal. 7 right and 3 wrong gives 70. With no taps this
 		// divides zero by zero and gives NaN, but the countdown does not start before the first
 		// tap.
-		float Texp = Mathf.RoundToInt (((float)ACorrects / ((float)ACorrects + (float)AWrongs)) * 1000f) / 10f;
+		float Texp = Mathf.RoundToInt ((float)ACorrects / (ACorrects + AWrongs) * 1000f) / 10f;
 
 		if (Language == 0) {
 			Accuracy.text = "Accuracy: " + Texp + "%";
