@@ -387,56 +387,56 @@ public class LevelController : MonoBehaviour
         ScoreT.text = "" + Score;
         GetNewColor();
 
-        GameObject optionA = Instantiate(plusminusone, transform, true);
-        optionA.GetComponent<Text>().text = "+1";
-        optionA.GetComponent<Text>().color = new Color(0, 1, 0);
-        optionA.transform.localScale 
-            = new Vector3(optionA.transform.localScale.x/3, optionA.transform.localScale.y / 3, optionA.transform.localScale.z/3);
-        optionA.GetComponent<RectTransform>().position 
+        GameObject scoreLabel = Instantiate(plusminusone, transform, true);
+        scoreLabel.GetComponent<Text>().text = "+1";
+        scoreLabel.GetComponent<Text>().color = new Color(0, 1, 0);
+        scoreLabel.transform.localScale 
+            = new Vector3(scoreLabel.transform.localScale.x/3, scoreLabel.transform.localScale.y / 3, scoreLabel.transform.localScale.z/3);
+        scoreLabel.GetComponent<RectTransform>().position 
             = new Vector3(1.25f * Screen.width / 2, 4.55f * (Screen.height / 5f), 0);
-        optionA.GetComponent<TextGoThrougher>().ScalingSpeed /= 2;
+        scoreLabel.GetComponent<TextGoThrougher>().ScalingSpeed /= 2;
         // A correct answer adds 0.2 s to the clock, which the "+0.20" popup shows.
         LimitTime += 0.2f;
 
-        GameObject optionB = Instantiate(plusminusone, transform, true);
-        optionB.GetComponent<Text>().text = "+0.20";
-        optionB.GetComponent<Text>().fontSize = 100;
-        optionB.GetComponent<Text>().color = new Color(0, 1, 0);
-        optionB.transform.localScale
-            = new Vector3(optionB.transform.localScale.x / 3, optionB.transform.localScale.y / 3, optionB.transform.localScale.z / 3);
-        optionB.GetComponent<RectTransform>().position
+        GameObject timeLabel = Instantiate(plusminusone, transform, true);
+        timeLabel.GetComponent<Text>().text = "+0.20";
+        timeLabel.GetComponent<Text>().fontSize = 100;
+        timeLabel.GetComponent<Text>().color = new Color(0, 1, 0);
+        timeLabel.transform.localScale
+            = new Vector3(timeLabel.transform.localScale.x / 3, timeLabel.transform.localScale.y / 3, timeLabel.transform.localScale.z / 3);
+        timeLabel.GetComponent<RectTransform>().position
             = new Vector3(1.1f * Screen.width / 5, 4.55f * (Screen.height / 5f), 0);
-        optionB.GetComponent<TextGoThrougher>().ScalingSpeed /= 2;
+        timeLabel.GetComponent<TextGoThrougher>().ScalingSpeed /= 2;
 
-        GameObject option3 = Instantiate(plusminusone, transform, true);
-        option3.GetComponent<Text>().text = "✓";
-        option3.GetComponent<Text>().color = new Color(0, 1, 0);
-        option3.GetComponent<RectTransform>().position
+        GameObject markLabel = Instantiate(plusminusone, transform, true);
+        markLabel.GetComponent<Text>().text = "✓";
+        markLabel.GetComponent<Text>().color = new Color(0, 1, 0);
+        markLabel.GetComponent<RectTransform>().position
             = new Vector3(0.95f * Screen.width / 2, 0.95f*(Screen.height / 5f), 0);
-        option3.GetComponent<TextGoThrougher>().ScalingSpeed *= 2;
+        markLabel.GetComponent<TextGoThrougher>().ScalingSpeed *= 2;
 
     }
 
     public void Wrong()
     {
-        GameObject option3 = Instantiate(plusminusone, transform, true);
-        option3.GetComponent<Text>().text = "x";
-        option3.GetComponent<Text>().color = new Color(1, 0, 0);
-        option3.GetComponent<RectTransform>().position
+        GameObject markLabel = Instantiate(plusminusone, transform, true);
+        markLabel.GetComponent<Text>().text = "x";
+        markLabel.GetComponent<Text>().color = new Color(1, 0, 0);
+        markLabel.GetComponent<RectTransform>().position
             = new Vector3(0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
-        option3.GetComponent<TextGoThrougher>().ScalingSpeed *= 2;
+        markLabel.GetComponent<TextGoThrougher>().ScalingSpeed *= 2;
         AWrongs++;
         WrongS.Play();
         ScoreT.text = "" + Score;
         GetNewColor();
 
-        GameObject optionB = Instantiate(plusminusone, transform, true);
-        optionB.GetComponent<Text>().text = "-2.00";
-        optionB.GetComponent<Text>().fontSize = 100;
-        optionB.GetComponent<Text>().color = new Color(1, 0, 0);
-        optionB.transform.localScale
-            = new Vector3(optionB.transform.localScale.x / 5, optionB.transform.localScale.y / 5, optionB.transform.localScale.z / 5);
-        optionB.GetComponent<RectTransform>().position
+        GameObject timeLabel = Instantiate(plusminusone, transform, true);
+        timeLabel.GetComponent<Text>().text = "-2.00";
+        timeLabel.GetComponent<Text>().fontSize = 100;
+        timeLabel.GetComponent<Text>().color = new Color(1, 0, 0);
+        timeLabel.transform.localScale
+            = new Vector3(timeLabel.transform.localScale.x / 5, timeLabel.transform.localScale.y / 5, timeLabel.transform.localScale.z / 5);
+        timeLabel.GetComponent<RectTransform>().position
             = new Vector3(Screen.width / 5f, 4.55f * (Screen.height / 5f), 0);
 
 

@@ -495,28 +495,28 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 		CorrectS.Play ();
 		Debug.Log ("CORRECTS");
 		ResetListeners ();
-		GameObject X =  Instantiate(plusminusone, this.transform, true);
-		X.GetComponent<Text> ().text = "+1";
-		X.GetComponent<Text>().color = new Color (0, 1, 0);
-		X.transform.localScale = new Vector3 (X.transform.localScale.x / 3, X.transform.localScale.y / 3, X.transform.localScale.z / 3);
-		X.GetComponent<RectTransform> ().position = new Vector3 (1.25f * Screen.width / 2, 4.55f * (Screen.height / 5f), 0);
-		X.GetComponent<TextGoThrougher> ().ScalingSpeed = X.GetComponent<TextGoThrougher> ().ScalingSpeed / 2;
+		GameObject scoreLabel =  Instantiate(plusminusone, this.transform, true);
+		scoreLabel.GetComponent<Text> ().text = "+1";
+		scoreLabel.GetComponent<Text>().color = new Color (0, 1, 0);
+		scoreLabel.transform.localScale = new Vector3 (scoreLabel.transform.localScale.x / 3, scoreLabel.transform.localScale.y / 3, scoreLabel.transform.localScale.z / 3);
+		scoreLabel.GetComponent<RectTransform> ().position = new Vector3 (1.25f * Screen.width / 2, 4.55f * (Screen.height / 5f), 0);
+		scoreLabel.GetComponent<TextGoThrougher> ().ScalingSpeed = scoreLabel.GetComponent<TextGoThrougher> ().ScalingSpeed / 2;
 
-		GameObject Y = Instantiate (plusminusone, this.transform, true);
-		Y.GetComponent<Text> ().text = "+0.20";
+		GameObject timeLabel = Instantiate (plusminusone, this.transform, true);
+		timeLabel.GetComponent<Text> ().text = "+0.20";
 		// The label says +0.20 to match this added time; change both together.
 		LimitTime = LimitTime + 0.2f;
-		Y.GetComponent<Text> ().fontSize = 100;
-		Y.GetComponent<Text> ().color = new Color (0, 1, 0);
-		Y.transform.localScale = new Vector3 (Y.transform.localScale.x / 3, Y.transform.localScale.y / 3, Y.transform.localScale.z / 3);
-		Y.GetComponent<RectTransform> ().position = new Vector3 (1.1f * Screen.width / 5, 4.55f * (Screen.height / 5f), 0);
-		Y.GetComponent<TextGoThrougher> ().ScalingSpeed = Y.GetComponent<TextGoThrougher> ().ScalingSpeed / 2;
+		timeLabel.GetComponent<Text> ().fontSize = 100;
+		timeLabel.GetComponent<Text> ().color = new Color (0, 1, 0);
+		timeLabel.transform.localScale = new Vector3 (timeLabel.transform.localScale.x / 3, timeLabel.transform.localScale.y / 3, timeLabel.transform.localScale.z / 3);
+		timeLabel.GetComponent<RectTransform> ().position = new Vector3 (1.1f * Screen.width / 5, 4.55f * (Screen.height / 5f), 0);
+		timeLabel.GetComponent<TextGoThrougher> ().ScalingSpeed = timeLabel.GetComponent<TextGoThrougher> ().ScalingSpeed / 2;
 
-		GameObject Z = Instantiate (plusminusone, this.transform, true);
-		Z.GetComponent<Text> ().text = "✓";
-		Z.GetComponent<Text> ().color = new Color (0, 1, 0);
-		Z.GetComponent<RectTransform> ().position = new Vector3 (0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
-		Z.GetComponent<TextGoThrougher> ().ScalingSpeed = Z.GetComponent<TextGoThrougher> ().ScalingSpeed * 2;
+		GameObject markLabel = Instantiate (plusminusone, this.transform, true);
+		markLabel.GetComponent<Text> ().text = "✓";
+		markLabel.GetComponent<Text> ().color = new Color (0, 1, 0);
+		markLabel.GetComponent<RectTransform> ().position = new Vector3 (0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
+		markLabel.GetComponent<TextGoThrougher> ().ScalingSpeed = markLabel.GetComponent<TextGoThrougher> ().ScalingSpeed * 2;
 		Score++;
 		ScoreT.text = "" + Score;
 	}
@@ -530,20 +530,20 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 		WrongS.Play ();
 		Debug.Log ("WROGNZ");
 		ResetListeners ();
-		GameObject X =  Instantiate(plusminusone, this.transform, true);
-		X.GetComponent<Text> ().text = "x";
-		X.GetComponent<Text>().color = new Color (1, 0, 0);
-		X.GetComponent<RectTransform> ().position = new Vector3 (0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
-		X.GetComponent<TextGoThrougher> ().ScalingSpeed = X.GetComponent<TextGoThrougher> ().ScalingSpeed * 2;
+		GameObject markLabel =  Instantiate(plusminusone, this.transform, true);
+		markLabel.GetComponent<Text> ().text = "x";
+		markLabel.GetComponent<Text>().color = new Color (1, 0, 0);
+		markLabel.GetComponent<RectTransform> ().position = new Vector3 (0.95f * Screen.width / 2, 0.95f * (Screen.height / 5f), 0);
+		markLabel.GetComponent<TextGoThrougher> ().ScalingSpeed = markLabel.GetComponent<TextGoThrougher> ().ScalingSpeed * 2;
 
-		GameObject Y = Instantiate (plusminusone, this.transform, true);
-		Y.GetComponent<Text> ().text = "-2.00";
+		GameObject timeLabel = Instantiate (plusminusone, this.transform, true);
+		timeLabel.GetComponent<Text> ().text = "-2.00";
 		// LimitTime can drop below zero here; LateUpdate treats any negative value as game over.
 		LimitTime = LimitTime - 2;
-		Y.GetComponent<Text> ().fontSize = 100;
-		Y.GetComponent<Text> ().color = new Color (1, 0, 0);
-		Y.transform.localScale = new Vector3 (Y.transform.localScale.x / 3, Y.transform.localScale.y / 3, Y.transform.localScale.z / 3);
-		Y.GetComponent<RectTransform> ().position = new Vector3 (Screen.width / 5f, 4.55f * (Screen.height / 5f), 0);
+		timeLabel.GetComponent<Text> ().fontSize = 100;
+		timeLabel.GetComponent<Text> ().color = new Color (1, 0, 0);
+		timeLabel.transform.localScale = new Vector3 (timeLabel.transform.localScale.x / 3, timeLabel.transform.localScale.y / 3, timeLabel.transform.localScale.z / 3);
+		timeLabel.GetComponent<RectTransform> ().position = new Vector3 (Screen.width / 5f, 4.55f * (Screen.height / 5f), 0);
 
 	}
 
@@ -672,30 +672,30 @@ public class LevelControllerOddOneOut : MonoBehaviour {
 		// Accuracy in percent with one decimal. 7 right and 3 wrong gives 70. With no taps this
 		// divides zero by zero and gives NaN, but the countdown does not start before the first
 		// tap.
-		float Texp = Mathf.RoundToInt ((float)ACorrects / (ACorrects + AWrongs) * 1000f) / 10f;
+		float acc = Mathf.RoundToInt ((float)ACorrects / (ACorrects + AWrongs) * 1000f) / 10f;
 
 		if (Language == 0) {
-			Accuracy.text = "Accuracy: " + Texp + "%";
+			Accuracy.text = "Accuracy: " + acc + "%";
 			BetterThan.text =  "Better than " + Better + "%";
 		}
 		else if (Language == 1) {
-			Accuracy.text = "точность: " + Texp + "%";
+			Accuracy.text = "точность: " + acc + "%";
 			BetterThan.text = "Лучше чем " + Better + "%";
 		}
 		else if (Language == 2) {
-			Accuracy.text = "Richtigkeit: " + Texp + "%";
+			Accuracy.text = "Richtigkeit: " + acc + "%";
 			BetterThan.text = "Besser als " + Better + "%";
 		}
 		else if (Language == 3) {
-			Accuracy.text = "Precisión: " + Texp + "%";
+			Accuracy.text = "Precisión: " + acc + "%";
 			BetterThan.text = "Mejor que " + Better + "%";
 		}
 		else if (Language == 4) {
-			Accuracy.text = "Précision: " + Texp + "%";
+			Accuracy.text = "Précision: " + acc + "%";
 			BetterThan.text = "Meilleur que " + Better + "%";
 		}
 		else if (Language == 5) {
-			Accuracy.text = "სიზუსტე: " + Texp + "%";
+			Accuracy.text = "სიზუსტე: " + acc + "%";
 			BetterThan.text = "უკეთესი ვიდრე " + Better + "%";
 		}
 		TheGraph.GetComponent<GraphFiller> ().TargetX = Better;
