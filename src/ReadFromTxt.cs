@@ -39,7 +39,7 @@ public class ReadFromTxt : MonoBehaviour
 
     public void Invoked()
     {
-        StartCoroutine(isDownloading(URLImage));
+        StartCoroutine(DownloadImage(URLImage));
     }
 
     public void Test(string tst)
@@ -87,7 +87,7 @@ public class ReadFromTxt : MonoBehaviour
         }
     }
 
-    IEnumerator isDownloading(string url)
+    IEnumerator DownloadImage(string url)
     {
         GameObject obj = GameObject.FindGameObjectWithTag("AD");
 
